@@ -1,0 +1,26 @@
+using System.IO.Ports;
+using System.Windows.Forms;
+
+namespace GALVONEX
+{
+    /// <summary>
+    /// Holds a single static delegate slot that callers use to pass an object array of data for
+    /// Invoke.
+    /// </summary>
+    public static class CallBackInterface
+    {
+        //---------------------------------------------------------------------------------------
+        // CallBack интерфейс для Invoke  данных.
+        //
+        // Параметры:
+        //         -- object[] data.     // Массив с данными.
+        //
+        //---------------------------------------------------------------------------------------
+        public delegate void callBackEvent(object[] data);
+        /// <summary>
+        /// This field stays null until a handler is assigned, so it has to be checked before it is
+        /// invoked.
+        /// </summary>
+        public static callBackEvent callBackEventHandler;
+    }
+}
