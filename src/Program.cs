@@ -1,3 +1,4 @@
+using System;
 using System.IO.Ports;
 using System.Windows.Forms;
 
@@ -22,5 +23,19 @@ namespace GALVONEX
         /// invoked.
         /// </summary>
         public static callBackEvent callBackEventHandler;
+    }
+
+    static class Program
+    {
+        //---------------------------------------------------------------------------------------
+        // Точка входа: главное окно программы.
+        //---------------------------------------------------------------------------------------
+        [STAThread]
+        static void Main()
+        {
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            Application.Run(new Form1());
+        }
     }
 }
