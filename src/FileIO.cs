@@ -488,9 +488,9 @@ namespace GALVONEX
                 // which fails if the file exists.
                 FileStream fileStream = new FileStream(saveChannelDataStruct.FilePath, FileMode.Create, FileAccess.Write);
                 StreamWriter streamWtriter = new StreamWriter(fileStream, Encoding.UTF8);
-                // The header always says "Канал 1" whatever ChannelNumber is; only the unit comes
-                // from the struct.
-                streamWtriter.WriteLine("Время       |Канал 1 (" + saveChannelDataStruct.NameValue + ")");
+                // The header names the file's own channel (ChannelNumber is zero-based) and its
+                // unit.
+                streamWtriter.WriteLine("Время       |Канал " + (saveChannelDataStruct.ChannelNumber + 1).ToString(CultureInfo.InvariantCulture) + " (" + saveChannelDataStruct.NameValue + ")");
                 for (int i = 0; i < saveChannelDataStruct.ValueChannel.Length; i++)
                 {
                     // Each row holds time right-aligned in 12 characters, then the value with 3

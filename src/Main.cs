@@ -1101,11 +1101,11 @@ namespace GALVONEX
                                     FileIO.SaveChannelDataStruct saveChannelDataStruct = new FileIO.SaveChannelDataStruct();
                                     saveChannelDataStruct.ChannelNumber = 0;
                                     saveChannelDataStruct.NameValue = Graphics.graphParametrCh1Struct.NameValue;
-                                    saveChannelDataStruct.ValueChannel = new Double[indexCh1];
-                                    saveChannelDataStruct.TimeArray = new String[indexCh1];
+                                    saveChannelDataStruct.ValueChannel = new Double[sizeArray];
+                                    saveChannelDataStruct.TimeArray = new String[sizeArray];
 
                                     //вычисление значений каналов
-                                    for (Int32 i = 0; i < indexCh1; i++)
+                                    for (Int32 i = 0; i < sizeArray; i++)
                                     {
                                         saveChannelDataStruct.ValueChannel[i] = Graphics.graphParametrCh1Struct.MaxValue - (Graphics.graphParametrCh1Struct.MaxValue - Graphics.graphParametrCh1Struct.MinValue) * (25000 - valueCh1[i]) / 25000;
                                         saveChannelDataStruct.TimeArray[i] = timeCh1[i];
@@ -1181,11 +1181,11 @@ namespace GALVONEX
                                     FileIO.SaveChannelDataStruct saveChannelDataStruct = new FileIO.SaveChannelDataStruct();
                                     saveChannelDataStruct.ChannelNumber = 1;
                                     saveChannelDataStruct.NameValue = Graphics.graphParametrCh2Struct.NameValue;
-                                    saveChannelDataStruct.ValueChannel = new Double[indexCh2];
-                                    saveChannelDataStruct.TimeArray = new String[indexCh2];
+                                    saveChannelDataStruct.ValueChannel = new Double[sizeArray];
+                                    saveChannelDataStruct.TimeArray = new String[sizeArray];
 
                                     //вычисление значений каналов
-                                    for (Int32 i = 0; i < indexCh2; i++)
+                                    for (Int32 i = 0; i < sizeArray; i++)
                                     {
                                         saveChannelDataStruct.ValueChannel[i] = Graphics.graphParametrCh2Struct.MaxValue - (Graphics.graphParametrCh2Struct.MaxValue - Graphics.graphParametrCh2Struct.MinValue) * (25000 - valueCh2[i]) / 25000;
                                         saveChannelDataStruct.TimeArray[i] = timeCh2[i];
@@ -1227,7 +1227,7 @@ namespace GALVONEX
                 #endregion
 
                 #region КАНАЛ 3
-                if (intervalCh3 == limitCh3)
+                if (intervalCh3 >= limitCh3)
                 {
                     if (GetValueCh3Success.WaitOne(TimeSpan.Zero))
                     {
@@ -1257,11 +1257,11 @@ namespace GALVONEX
                                     FileIO.SaveChannelDataStruct saveChannelDataStruct = new FileIO.SaveChannelDataStruct();
                                     saveChannelDataStruct.ChannelNumber = 2;
                                     saveChannelDataStruct.NameValue = Graphics.graphParametrCh3Struct.NameValue;
-                                    saveChannelDataStruct.ValueChannel = new Double[indexCh3];
-                                    saveChannelDataStruct.TimeArray = new String[indexCh3];
+                                    saveChannelDataStruct.ValueChannel = new Double[sizeArray];
+                                    saveChannelDataStruct.TimeArray = new String[sizeArray];
 
                                     //вычисление значений каналов
-                                    for (Int32 i = 0; i < indexCh3; i++)
+                                    for (Int32 i = 0; i < sizeArray; i++)
                                     {
                                         saveChannelDataStruct.ValueChannel[i] = Graphics.graphParametrCh3Struct.MaxValue - (Graphics.graphParametrCh3Struct.MaxValue - Graphics.graphParametrCh3Struct.MinValue) * (25000 - valueCh3[i]) / 25000;
                                         saveChannelDataStruct.TimeArray[i] = timeCh3[i];
