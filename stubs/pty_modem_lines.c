@@ -4,6 +4,9 @@
  * Mono's SerialPort.Open sets DTR/RTS through ioctl(TIOCMGET/TIOCMSET), which a pty refuses
  * with ENOTTY. For a pty this library answers those ioctls as a line with no modem signals;
  * every other call, and every other device, goes on to libc's ioctl unchanged.
+ * Setting a pty's line again as it already is (SerialPort.BaudRate to its own rate) fails in
+ * glibc's tcsetattr with EINVAL after its check of the pty, though the TCSETS itself went
+ * through; on a pty that result stands as success.
  * Build: gcc -shared -fPIC -o libptymodemlines.so pty_modem_lines.c -ldl
  */
 #define _GNU_SOURCE
@@ -13,6 +16,7 @@
 #include <sys/ioctl.h>
 #include <sys/stat.h>
 #include <sys/sysmacros.h>
+#include <termios.h>
 
 /* Unix98 pty slaves have majors 136..143. */
 static int is_pty(int fd)
@@ -49,5 +53,18 @@ int ioctl(int fd, unsigned long request, ...)
         }
         errno = saved_errno;
     }
+    return result;
+}
+
+int tcsetattr(int fd, int optional_actions, const struct termios *termios_p)
+{
+    static int (*real_tcsetattr)(int, int, const struct termios *);
+    int result;
+
+    if (!real_tcsetattr)
+        real_tcsetattr = (int (*)(int, int, const struct termios *))dlsym(RTLD_NEXT, "tcsetattr");
+    result = real_tcsetattr(fd, optional_actions, termios_p);
+    if (result == -1 && errno == EINVAL && is_pty(fd))
+        return 0;
     return result;
 }

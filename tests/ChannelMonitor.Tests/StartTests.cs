@@ -14,7 +14,7 @@ namespace ChannelMonitor.Tests
             File.WriteAllText(tempFile, "x");
             using (Window window = new Window())
             {
-                Assert.Equal(Device.Port, Window.UI(() => window.Form.comboBox1.Text));
+                Assert.Equal("COM7", Window.UI(() => window.Form.comboBox1.Text));
                 Assert.Equal(3, Window.UI(() => window.Form.comboBox2.SelectedIndex));
                 Assert.Equal("1", Window.UI(() => window.Form.textBox1.Text));
                 Assert.Equal("Ch2", Window.UI(() => window.Form.label4.Text));
