@@ -148,6 +148,20 @@ namespace GALVONEX
         // Функция запускает поток для создания файла "*.txt" с информацией о восстановленных данных
         public static void SaveChannelDataTXTFunc(SaveChannelDataStruct saveChannelDataStruct)
         {
+            // The channel's event is reset before the thread starts (the thread resets it again),
+            // so StopSaveFileThread cannot pass a save that is started but not yet running.
+            switch (saveChannelDataStruct.ChannelNumber)
+            {
+                case 0:
+                    SaveChannel1DataTXTThreadClose.Reset();
+                    break;
+                case 1:
+                    SaveChannel2DataTXTThreadClose.Reset();
+                    break;
+                case 2:
+                    SaveChannel3DataTXTThreadClose.Reset();
+                    break;
+            }
             Thread saveChannelDataTXTThread = new Thread(SaveChannelDataTXTThread)
             {
                 IsBackground = true,
@@ -160,6 +174,20 @@ namespace GALVONEX
         // Функция запускает поток для создания файла "*.xls" с информацией о восстановленных данных
         public static void SaveChannelDataXLSFunc(SaveChannelDataStruct saveChannelDataStruct)
         {
+            // The channel's event is reset before the thread starts (the thread resets it again),
+            // so StopSaveFileThread cannot pass a save that is started but not yet running.
+            switch (saveChannelDataStruct.ChannelNumber)
+            {
+                case 0:
+                    SaveChannel1DataXLSThreadClose.Reset();
+                    break;
+                case 1:
+                    SaveChannel2DataXLSThreadClose.Reset();
+                    break;
+                case 2:
+                    SaveChannel3DataXLSThreadClose.Reset();
+                    break;
+            }
             Thread saveChannelDataXLSThread = new Thread(SaveChannelDataXLSThread)
             {
                 IsBackground = true,

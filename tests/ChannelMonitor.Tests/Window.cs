@@ -53,28 +53,28 @@ namespace ChannelMonitor.Tests
 
         // Opens the window over settings written by the program (Folder for protocols and logs),
         // or, with writeSettings false, over the settings file as the test left it.
-        public Window(bool writeSettings = true, byte fileFormatCode = 0)
+        public Window(bool writeSettings = true, Func<Main.ApplicationSettingStruct, Main.ApplicationSettingStruct> change = null)
         {
             Directory.CreateDirectory(Folder);
             if (writeSettings)
-                FileIO.WriteSettingFileThread(Settings(Folder, fileFormatCode));
+                FileIO.WriteSettingFileThread(change == null ? Settings(Folder) : change(Settings(Folder)));
             UI(() => { Form = new Form1(); Form.Show(); });
             if (writeSettings)
                 Until(() => Form.label3.Text.Length > 0 && MessageBoxes().Length == 0);
         }
 
         // Settings written through the program's own writer, with this test's folder.
-        public static Main.ApplicationSettingStruct Settings(string folder, byte fileFormatCode = 0)
+        public static Main.ApplicationSettingStruct Settings(string folder)
         {
             return new Main.ApplicationSettingStruct
             {
-                PortName = Device.Port,
+                PortName = "COM7",
                 BaudRate = 3,
                 AddressSL = 1,
                 DirectoryLogPath = folder,
                 DirectoryProtocolPath = folder,
                 SaveModeFlag = true,
-                FileFormatCode = fileFormatCode,
+                FileFormatCode = 0,
                 NameChannel = new[] { "Ch1", "Ch2", "Ch3" },
                 LineVerticalChannel = new[] { 10, 10, 10 },
                 NameValueChannel = new[] { "mA", "mA", "mA" },
@@ -139,10 +139,17 @@ namespace ChannelMonitor.Tests
             Until(() => Form.button1.Enabled || Form.button4.Enabled);
         }
 
+        public void StartPolling()
+        {
+            Connect();
+            UI(() => Form.button5.PerformClick());
+            Until(() => Main.indexCh1 > 2 && Main.indexCh2 > 2 && Main.indexCh3 > 2);
+        }
+
         public void Dispose()
         {
             CloseMessageBoxes();
-            UI(() => Form.Close());
+            UI(() => { if (!Form.IsDisposed) Form.Close(); });
             Modbus.СlosePort();
             Directory.Delete(Folder, true);
         }
@@ -159,6 +166,12 @@ namespace ChannelMonitor.Tests
             process = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(Window.BaseDirectory, "eni751_device.py") + "\" " + Port + " " + address) { UseShellExecute = false });
             for (int i = 0; i < 100 && !File.Exists(Port); i++)
                 Thread.Sleep(50);
+        }
+
+        // The device stops answering; the line stays as it was.
+        public void Silence()
+        {
+            Process.Start("kill", "-STOP " + process.Id).WaitForExit();
         }
 
         public void Dispose()
