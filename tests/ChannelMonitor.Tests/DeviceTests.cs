@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using GALVONEX;
 using Xunit;
 
@@ -36,7 +35,7 @@ namespace ChannelMonitor.Tests
             using (Window window = new Window())
             {
                 window.Connect(9);
-                Assert.Equal(3, Regex.Matches(window.Log(), "Считывание данных ЭнИ-703И: устройство не отвечает").Count);
+                Assert.Equal(3, window.LogCount("Считывание данных ЭнИ-703И: устройство не отвечает"));
                 Assert.True(Window.UI(() => window.Form.button4.Enabled && !window.Form.button1.Enabled));
                 Assert.False(Modbus.serialPort.IsOpen);
             }
@@ -161,7 +160,7 @@ namespace ChannelMonitor.Tests
                 Assert.Contains(" Установка усреднения 1-го канала ЭнИ-703И: недопустимое значение данных", window.Log());
                 // A register the device does not have: exception 02, false, one request only.
                 Assert.False(ENI751Class.SetAveragingChannel(3, 5));
-                Assert.Equal(1, Regex.Matches(window.Log(), "Установка усреднения 4-го канала ЭнИ-703И: недопустимое значение адреса").Count);
+                Assert.Equal(1, window.LogCount("Установка усреднения 4-го канала ЭнИ-703И: недопустимое значение адреса"));
                 Assert.DoesNotContain("4-го канала ЭнИ-703И: устройство не отвечает", window.Log());
             }
         }

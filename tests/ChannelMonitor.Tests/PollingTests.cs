@@ -60,18 +60,13 @@ namespace ChannelMonitor.Tests
                 window.StartPolling();
                 Window.UI(() => window.Form.button6.PerformClick());
                 Window.Until(() => Directory.GetFiles(window.Folder).Length == 3 && window.Form.button5.Enabled);
-                Window.Until(() => Regex(window.Log(), "сохранение считанных данных - успешное выполнение операции") == 3);
+                Window.Until(() => window.LogCount("сохранение считанных данных - успешное выполнение операции") == 3);
                 string[] lines = File.ReadAllLines(Directory.GetFiles(window.Folder, "Ch2 *.txt").Single());
                 Assert.Equal("Время       |Канал 2 (mA)", lines[0]);
                 Assert.Equal(Main.indexCh2 + 1, lines.Length);
                 for (int i = 0; i < Main.indexCh2; i++)
                     Assert.Equal(string.Format("{0,12}|{1,10}", Main.timeCh2[i], Converted(125, 25, Main.valueCh2[i])), lines[i + 1]);
             }
-        }
-
-        private static int Regex(string text, string pattern)
-        {
-            return System.Text.RegularExpressions.Regex.Matches(text, pattern).Count;
         }
 
         [Fact]
@@ -96,7 +91,7 @@ namespace ChannelMonitor.Tests
                 try
                 {
                     Window.Until(() => Main.indexCh1 == 0 && Main.indexCh2 == 0 && Main.indexCh3 == 0);
-                    Window.Until(() => Regex(window.Log(), "сохранение считанных данных - успешное выполнение операции") == 3, 30);
+                    Window.Until(() => window.LogCount("сохранение считанных данных - успешное выполнение операции") == 3, 30);
                 }
                 finally
                 {

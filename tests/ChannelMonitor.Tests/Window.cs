@@ -110,6 +110,12 @@ namespace ChannelMonitor.Tests
             return UI(() => string.Join("\n", Form.listBox1.Items.Cast<string>()));
         }
 
+        // How many times the text stands in the log.
+        public int LogCount(string text)
+        {
+            return System.Text.RegularExpressions.Regex.Matches(Log(), System.Text.RegularExpressions.Regex.Escape(text)).Count;
+        }
+
         public static Form[] MessageBoxes()
         {
             return UI(() => Application.OpenForms.Cast<Form>().Where(f => !(f is Form1) && !(f is Form2)).ToArray());
