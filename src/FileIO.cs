@@ -133,7 +133,9 @@ namespace GALVONEX
         public static void WriteSettingFileFunc(Main.ApplicationSettingStruct applicationSettingStruct)
         {
             // A background thread, so an unfinished write does not keep the process alive at exit;
-            // StopSettingThread is how the caller waits for it.
+            // StopSettingThread is how the caller waits for it. The event is reset before the
+            // thread starts, so that wait cannot pass a write that is started but not yet running.
+            WriteSettingFileThreadClose.Reset();
             Thread writeSettingFileThread = new Thread(WriteSettingFileThread)
             {
                 Name = "WriteSettingFileThread",
@@ -254,13 +256,15 @@ namespace GALVONEX
                     // leaves an incomplete file that the next read rejects through its line count
                     // or checksum.
                     FileStream fileStream = new FileStream(AppDomain.CurrentDomain.BaseDirectory + "Data\\settings.dat", FileMode.Create, FileAccess.Write);
-                    StreamWriter streamWtriter = new StreamWriter(fileStream, Encoding.UTF8);
-                    for (int i = 0; i < dataSetting.Length; i++)
+                    using (StreamWriter streamWtriter = new StreamWriter(fileStream, Encoding.UTF8))
                     {
-                        streamWtriter.WriteLine(dataSetting[i]);
+                        for (int i = 0; i < dataSetting.Length; i++)
+                        {
+                            streamWtriter.WriteLine(dataSetting[i]);
+                        }
+                        streamWtriter.Close();
+                        fileStream.Close();
                     }
-                    streamWtriter.Close();
-                    fileStream.Close();
                 }
                 catch
                 {
@@ -467,9 +471,11 @@ namespace GALVONEX
                     // code 2 is returned.
                     sheet.GetRow(i + 1).GetCell(3).SetCellValue(saveChannelDataStruct.TimeArray[i]);
                 }
-                file = new FileStream(copyFileName, FileMode.Create);
-                hssfworkbook.Write(file);
-                file.Close();
+                using (file = new FileStream(copyFileName, FileMode.Create))
+                {
+                    hssfworkbook.Write(file);
+                    file.Close();
+                }
             }
             catch
             {
@@ -515,18 +521,22 @@ namespace GALVONEX
                 // FileMode.Create overwrites an existing file at FilePath, unlike the XLS path,
                 // which fails if the file exists.
                 FileStream fileStream = new FileStream(saveChannelDataStruct.FilePath, FileMode.Create, FileAccess.Write);
-                StreamWriter streamWtriter = new StreamWriter(fileStream, Encoding.UTF8);
-                // The header names the file's own channel (ChannelNumber is zero-based) and its
-                // unit.
-                streamWtriter.WriteLine("Время       |Канал " + (saveChannelDataStruct.ChannelNumber + 1).ToString(CultureInfo.InvariantCulture) + " (" + saveChannelDataStruct.NameValue + ")");
-                for (int i = 0; i < saveChannelDataStruct.ValueChannel.Length; i++)
+                // The writer closes the file on every path, so a failed write does not leave it
+                // open and locked.
+                using (StreamWriter streamWtriter = new StreamWriter(fileStream, Encoding.UTF8))
                 {
-                    // Each row holds time right-aligned in 12 characters, then the value with 3
-                    // decimals right-aligned in 10. Example: 1.5 becomes "     1.500".
-                    streamWtriter.WriteLine("{0,12}|{1,10}", saveChannelDataStruct.TimeArray[i], saveChannelDataStruct.ValueChannel[i].ToString("F3", CultureInfo.InvariantCulture));
+                    // The header names the file's own channel (ChannelNumber is zero-based) and its
+                    // unit.
+                    streamWtriter.WriteLine("Время       |Канал " + (saveChannelDataStruct.ChannelNumber + 1).ToString(CultureInfo.InvariantCulture) + " (" + saveChannelDataStruct.NameValue + ")");
+                    for (int i = 0; i < saveChannelDataStruct.ValueChannel.Length; i++)
+                    {
+                        // Each row holds time right-aligned in 12 characters, then the value with 3
+                        // decimals right-aligned in 10. Example: 1.5 becomes "     1.500".
+                        streamWtriter.WriteLine("{0,12}|{1,10}", saveChannelDataStruct.TimeArray[i], saveChannelDataStruct.ValueChannel[i].ToString("F3", CultureInfo.InvariantCulture));
+                    }
+                    streamWtriter.Close();
+                    fileStream.Close();
                 }
-                streamWtriter.Close();
-                fileStream.Close();
             }
             catch
             {
@@ -551,14 +561,16 @@ namespace GALVONEX
             try
             {
                 FileStream fileStream = new FileStream(writeLogFileStruct.FilePath, FileMode.Create, FileAccess.Write);
-                StreamWriter streamWtriter = new StreamWriter(fileStream, Encoding.UTF8);
-                // i holds the length once and j walks the lines in order.
-                for (int i = writeLogFileStruct.Data.Length, j = 0; j < i; j++)
+                using (StreamWriter streamWtriter = new StreamWriter(fileStream, Encoding.UTF8))
                 {
-                    streamWtriter.WriteLine(writeLogFileStruct.Data[j]);
+                    // i holds the length once and j walks the lines in order.
+                    for (int i = writeLogFileStruct.Data.Length, j = 0; j < i; j++)
+                    {
+                        streamWtriter.WriteLine(writeLogFileStruct.Data[j]);
+                    }
+                    streamWtriter.Close();
+                    fileStream.Close();
                 }
-                streamWtriter.Close();
-                fileStream.Close();
                 // The event is set only after the message call returns, so the Stop wait also
                 // covers the time this message takes.
                 Form1.SelfRefForm1.MessageBoxShowFunc("Лог работы программы успешно сохранен в файле: " + writeLogFileStruct.FilePath, "Внимание", System.Windows.Forms.MessageBoxButtons.OK);

@@ -464,6 +464,8 @@ namespace GALVONEX
             {
                 writeLogFileStruct.FilePath = Main.applicationSettingStruct.DirectoryLogPath + "Log " + dateTime.ToString("HH-mm-ss dd-MM-yyyy", System.Globalization.CultureInfo.InvariantCulture) + ".txt";
             }
+            // Событие сбрасывается до старта потока, чтобы закрытие окна дождалось сохранения
+            FileIO.WriteLogFileThreadClose.Reset();
             StartThread(FileIO.WriteLogFileThread, "WriteLogFileThread", writeLogFileStruct);
         }
 

@@ -156,6 +156,8 @@ namespace GALVONEX
                 serialPort.Handshake = Handshake.None;      //отменить управление работой со стороны порта
 
                 //привязка обработчика события прочтения последовательным портом 1 байта в буффер последовательного порта
+                // The handler of an earlier OpenPort is removed first, so it is attached only once.
+                serialPort.DataReceived -= new SerialDataReceivedEventHandler(_serialPort_DataReceived);
                 serialPort.DataReceived += new SerialDataReceivedEventHandler(_serialPort_DataReceived);
 
                 serialPort.Open();                          //открыть последовательный порт
