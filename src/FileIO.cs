@@ -262,8 +262,6 @@ namespace GALVONEX
                         {
                             streamWtriter.WriteLine(dataSetting[i]);
                         }
-                        streamWtriter.Close();
-                        fileStream.Close();
                     }
                 }
                 catch
@@ -474,7 +472,6 @@ namespace GALVONEX
                 using (file = new FileStream(copyFileName, FileMode.Create))
                 {
                     hssfworkbook.Write(file);
-                    file.Close();
                 }
             }
             catch
@@ -534,8 +531,6 @@ namespace GALVONEX
                         // decimals right-aligned in 10. Example: 1.5 becomes "     1.500".
                         streamWtriter.WriteLine("{0,12}|{1,10}", saveChannelDataStruct.TimeArray[i], saveChannelDataStruct.ValueChannel[i].ToString("F3", CultureInfo.InvariantCulture));
                     }
-                    streamWtriter.Close();
-                    fileStream.Close();
                 }
             }
             catch
@@ -568,8 +563,6 @@ namespace GALVONEX
                     {
                         streamWtriter.WriteLine(writeLogFileStruct.Data[j]);
                     }
-                    streamWtriter.Close();
-                    fileStream.Close();
                 }
                 // The event is set only after the message call returns, so the Stop wait also
                 // covers the time this message takes.
