@@ -213,7 +213,7 @@ namespace GALVONEX
                 {
                     // The port is closed when the device does not answer, so a later init or
                     // search can open it.
-                    if (!Modbus.СlosePort ())
+                    if (!Modbus.ClosePort ())
                     {
                         Form1.SelfRefForm1.MessageBoxShowFunc("Ошибка закрытия " + deviceInitStruct.PortName + ", перезапустите программу", "Внимание", MessageBoxButtons.OK);
                     }
@@ -323,7 +323,7 @@ namespace GALVONEX
                         else if (status == 1)
                         {
                             // A local stop closes the port, because no device was accepted on it.
-                            if (!Modbus.СlosePort())
+                            if (!Modbus.ClosePort())
                             {
                                 Form1.SelfRefForm1.MessageBoxShowFunc(" Ошибка закрытия " + portNames[arrayInd[i]] + ", перезапустите программу", "Внимание", MessageBoxButtons.OK);
                             }
@@ -385,7 +385,7 @@ namespace GALVONEX
 
                     // No address answered on this port, so it is closed before the next one is
                     // tried.
-                    if (!Modbus.СlosePort())
+                    if (!Modbus.ClosePort())
                     {
                         Form1.SelfRefForm1.MessageBoxShowFunc(" Ошибка закрытия " + portNames[arrayInd[i]] + ", перезапустите программу", "Внимание", MessageBoxButtons.OK);
                     }
@@ -1320,7 +1320,7 @@ namespace GALVONEX
                             {
                                 ThreadExit.Reset();
 
-                                if (!Modbus.СlosePort())
+                                if (!Modbus.ClosePort())
                                 {
                                     Form1.SelfRefForm1.MessageBoxShowFunc("Ошибка закрытия COM-порта, перезапустите программу", "Внимание", MessageBoxButtons.OK);
                                 }

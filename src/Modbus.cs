@@ -178,7 +178,7 @@ namespace GALVONEX
         /// Returns true when the port is already closed or closes without an exception, and false
         /// otherwise.
         /// </summary>
-        public static bool СlosePort() //пытаться закрыть последовательный порт
+        public static bool ClosePort() //пытаться закрыть последовательный порт
         {
             if (serialPort.IsOpen)
             {

@@ -156,7 +156,7 @@ namespace ChannelMonitor.Tests
         {
             CloseMessageBoxes();
             UI(() => { if (!Form.IsDisposed) Form.Close(); });
-            Modbus.СlosePort();
+            Modbus.ClosePort();
             Directory.Delete(Folder, true);
         }
     }
