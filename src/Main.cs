@@ -568,18 +568,18 @@ namespace GALVONEX
             SetAddressSLThreadClose.Reset();
 
             Control[] controls = new Control[1] { Form1.SelfRefForm1.textBox8 };
-            Byte deviceSettingStruct = (Byte)obj;
+            Byte addressSL = (Byte)obj;
 
             IAsyncResult status = Form1.SelfRefForm1.BeginInvoke(new Form1.DeviceSetting_Delegate(Form1.SelfRefForm1.DeviceSettingInterface), 0);
             status.AsyncWaitHandle.WaitOne(Form1.SelfRefForm1.asyncTimeSpan);
 
             //вывод статуса
             Form1.SelfRefForm1.OutInLog(" Старт процесса смены адреса ЭнИ-703И");
-            if (ENI751Class.SetAddressSL(deviceSettingStruct))
+            if (ENI751Class.SetAddressSL(addressSL))
             {
                 // Later requests must use the new address, so it is switched before the device is
                 // read again.
-                ENI751Class.AddressSL = deviceSettingStruct;
+                ENI751Class.AddressSL = addressSL;
                 // After an address change the port is set to 19200 and both baud boxes show code
                 // 3. The state read below must succeed at that speed for the change to count as
                 // done.
@@ -650,7 +650,7 @@ namespace GALVONEX
             SetBaudRateThreadClose.Reset();
 
             Control[] controls = new Control[1] { Form1.SelfRefForm1.comboBox4 };
-            Byte deviceSettingStruct = (Byte)obj;
+            Byte baudRateCode = (Byte)obj;
 
             Int32 receiveBaudRate = 0;
             // The current rate is kept so the port can return to it if the device cannot be read
@@ -662,11 +662,11 @@ namespace GALVONEX
 
             //вывод статуса
             Form1.SelfRefForm1.OutInLog(" Смена скорости передачи данных");
-            if (ENI751Class.SetBaudRate(deviceSettingStruct))
+            if (ENI751Class.SetBaudRate(baudRateCode))
             {
                 // Only codes 0 to 6 are mapped to a baud rate, in increasing order from 2400 to
                 // 115200.
-                switch (deviceSettingStruct)
+                switch (baudRateCode)
                 {
                     case 0:
                         {
