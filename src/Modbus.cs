@@ -275,10 +275,10 @@ namespace GALVONEX
                             //если контрольные суммы сошлись, то записать в глобальный буфер
                             if (temp[count + 3] == crc[0] && temp[count + 4] == crc[1])
                             {
-                                bool _orr = false;
+                                bool bufferLockTaken = false;
                                 try
                                 {
-                                    Monitor.Enter(lockBufferRead, ref _orr);
+                                    Monitor.Enter(lockBufferRead, ref bufferLockTaken);
                                     // bufferRead is cut down to exactly one frame, so any bytes
                                     // received beyond count+5 are dropped.
                                     bufferRead = new byte[count + 5];
@@ -287,7 +287,7 @@ namespace GALVONEX
                                 }
                                 finally
                                 {
-                                    if (_orr) Monitor.Exit(lockBufferRead);
+                                    if (bufferLockTaken) Monitor.Exit(lockBufferRead);
                                 }
                                 NewAnswer.Set(); //сообщить о пришедших данных
                                 return;
@@ -316,17 +316,17 @@ namespace GALVONEX
                             if (temp[6] == crc[0] && temp[7] == crc[1])
                             { 
                                 //записать в глобальный буффер
-                                bool _orr = false;
+                                bool bufferLockTaken = false;
                                 try
                                 {
-                                    Monitor.Enter(lockBufferRead, ref _orr);
+                                    Monitor.Enter(lockBufferRead, ref bufferLockTaken);
                                     bufferRead = new byte[8];
                                     for (int i = 0; i < 8; ++i)
                                         bufferRead[i] = temp[i];
                                 }
                                 finally
                                 {
-                                    if (_orr) Monitor.Exit(lockBufferRead);
+                                    if (bufferLockTaken) Monitor.Exit(lockBufferRead);
                                 }
                                 NewAnswer.Set();    //сообщить о пришедших данных
                                 return;
@@ -355,18 +355,18 @@ namespace GALVONEX
                                     //если контрольные суммы сошлись
                                     if (temp[3] == crc[0] && temp[4] == crc[1])
                                     {
-                                        bool _orr = false;
+                                        bool bufferLockTaken = false;
                                         //записать в глобальный буффер
                                         try
                                         {
-                                            Monitor.Enter(lockBufferRead, ref _orr);
+                                            Monitor.Enter(lockBufferRead, ref bufferLockTaken);
                                             bufferRead = new byte[5];
                                             for (int i = 0; i < 5; ++i)
                                                 bufferRead[i] = temp[i];
                                         }
                                         finally
                                         {
-                                            if (_orr) Monitor.Exit(lockBufferRead);
+                                            if (bufferLockTaken) Monitor.Exit(lockBufferRead);
                                         }
 
                                         //сообщить о пришедших данных
@@ -411,15 +411,15 @@ namespace GALVONEX
                 NewAnswer.Reset();  //сбросить событие
                 ErrorAnswer.Reset();    //сбросить событие
 
-                bool _orr = false;
+                bool bufferLockTaken = false;
                 try
                 {
-                    Monitor.Enter(lockBufferRead, ref _orr);
+                    Monitor.Enter(lockBufferRead, ref bufferLockTaken);
                     bufferRead = null;  //очистить буфер приёма от последовательного порта
                 }
                 finally
                 {
-                    if (_orr) Monitor.Exit(lockBufferRead);
+                    if (bufferLockTaken) Monitor.Exit(lockBufferRead);
                 }
 
                 #region отправить закрос
@@ -448,10 +448,10 @@ namespace GALVONEX
                     if (index == 1) //1) если данные были получены - последовательный порт обработал блок команду полностью
                     {   
                         NewAnswer.Reset();  //сбросить событие
-                        bool _orr2 = false;
+                        bool responseLockTaken = false;
                         try
                         {
-                            Monitor.Enter(lockBufferRead, ref _orr2);
+                            Monitor.Enter(lockBufferRead, ref responseLockTaken);
                             try
                             {
                                 //обработать полученные данного
@@ -468,7 +468,7 @@ namespace GALVONEX
                         }
                         finally
                         {
-                            if (_orr2) Monitor.Exit(lockBufferRead);
+                            if (responseLockTaken) Monitor.Exit(lockBufferRead);
                         }
 
                         return 0; //операция чтения выполнена удачно
@@ -511,8 +511,8 @@ namespace GALVONEX
             for (int i = 0; i < message.Length - 2; i++) //скопировать команду запроса
                 message[i] = temp[i];
 
-            message[6] = Convert.ToByte(crc[0]);
-            message[7] = Convert.ToByte(crc[1]);
+            message[6] = crc[0];
+            message[7] = crc[1];
 
             return message;
         }
@@ -538,8 +538,8 @@ namespace GALVONEX
             for (int i = 0; i < 6; i++) //скопировать команду запроса
                 message[i] = temp[i];
 
-            message[6] = Convert.ToByte(crc[0]);
-            message[7] = Convert.ToByte(crc[1]);
+            message[6] = crc[0];
+            message[7] = crc[1];
 
             return message;
         }
@@ -575,8 +575,8 @@ namespace GALVONEX
 
             // The checksum covers all 7 + data.Length bytes before it and is placed at the end of
             // the frame.
-            message[7 + data.Length] = Convert.ToByte(crc[0]);
-            message[8 + data.Length] = Convert.ToByte(crc[1]);
+            message[7 + data.Length] = crc[0];
+            message[8 + data.Length] = crc[1];
 
             return message;
         }
