@@ -58,7 +58,7 @@ namespace GALVONEX
         static public ManualResetEvent StopValueThreadClose = new ManualResetEvent(true);
 
         /// <summary>
-        /// Buffer length per channel. The rollover checks use the last index, 2999.
+        /// Buffer length per channel. The rollover checks use the last index, sizeArray - 1.
         /// </summary>
         public const Int32 sizeArray = 3000;
         /// <summary>
@@ -1091,10 +1091,10 @@ namespace GALVONEX
                             status = Form1.SelfRefForm1.BeginInvoke(new Form1.OutValueChannel_Delegate(Form1.SelfRefForm1.OutValueChannelInterface), 0, valueCh1[indexCh1], statusCh1);
                             status.AsyncWaitHandle.WaitOne( Form1.SelfRefForm1.asyncTimeSpan);
 
-                            // 2999 is sizeArray - 1, the last slot. When it fills, the buffer is
-                            // saved if saving is on. The arrays are then replaced and the index
+                            // sizeArray - 1 is the last slot. When it fills, the buffer is saved
+                            // if saving is on. The arrays are then replaced and the index
                             // restarts at 0, so at most sizeArray samples are held per channel.
-                            if (indexCh1 == 2999)
+                            if (indexCh1 == sizeArray - 1)
                             {
                                 if (saveModeFlag)
                                 {
@@ -1174,7 +1174,7 @@ namespace GALVONEX
 
                             // Same rollover as channel 1: the last slot triggers the save and a
                             // fresh buffer.
-                            if (indexCh2 == 2999)
+                            if (indexCh2 == sizeArray - 1)
                             {
                                 if (saveModeFlag)
                                 {
@@ -1250,7 +1250,7 @@ namespace GALVONEX
 
                             // Same rollover as channel 1: the last slot triggers the save and a
                             // fresh buffer.
-                            if (indexCh3 == 2999)
+                            if (indexCh3 == sizeArray - 1)
                             {
                                 if (saveModeFlag)
                                 {
