@@ -576,7 +576,7 @@ namespace GALVONEX
                 }
                 // One point per visible sample. Each loop step fills the point for sample i and
                 // the point for sample i + 1, so every point is fully set before it is used.
-                System.Drawing.Point[] point = new System.Drawing.Point[(graphParametrStruct.LineVertical)]; ;
+                System.Drawing.Point[] point = new System.Drawing.Point[(graphParametrStruct.LineVertical)];
 
                 // Walks the segment pairs (i, i + 1) that lie in the window. With indexMass 25 and
                 // LineVertical 10, i runs 15..23 and the columns run 0..8, each joined to the next
